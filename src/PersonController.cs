@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class PersonController : MonoBehaviour {
+
+	//Person starting at min pos
+	private float minPos;
+	private float maxPos = 4f;
+	private bool walkLeft = true;
+	private float walkSpeed = .03f;
+	private bool stationary;
+	
+	void Start () {
+		walkSpeed = Random.Range (0.02f, 0.05f);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+	}
+
+	void FixedUpdate () {
+		if (!stationary) {
+			if (walkLeft) {
+				transform.Translate (new Vector3 (-1 * walkSpeed, 0f, 0f));
+				minPos -= walkSpeed;
+			} else {
+				transform.Translate (new Vector3 (walkSpeed, 0f, 0f));
+				minPos += walkSpeed;
+			}
+
+			// Walks left until the offset drops below zero, then turns round.
+			if (minPos < 0) {
+				walkLeft = false;
+			}
+
+			//start walking left
+			if (minPos > maxPos) {
+				walkLeft = true;
+				// Each turn picks a new right limit of 1 to 4 units so walkers fall out of step.
+				maxPos = Random.Range (1f, 4f);
+			}
+		}
+	}
+
+	public void setStationary(bool isStationary) {
+		stationary = isStationary;
+	}
+}
