@@ -52,6 +52,9 @@ public class DeliveryController : MonoBehaviour {
 				Destroy (GetComponent<Collider2D> ());
 				Destroy (GetComponent<Rigidbody2D> ());
 			}
+			else {
+				Physics2D.IgnoreCollision(collision.gameObject.GetComponent<Collider2D>(), GetComponent<Collider2D>());
+			}
 		} 
 
 		else if (collision.gameObject.tag == "Package") {
