@@ -22,9 +22,9 @@ public static class Program {
 			}
 			List<KeyCode> keys = new List<KeyCode> ();
 			foreach (string word in words) {
-				KeyCode key;
-				if (Enum.TryParse (word, true, out key) && Enum.IsDefined (key)) {
-					keys.Add (key);
+				string key = Enum.GetNames<KeyCode> ().FirstOrDefault (n => n.Equals (word, StringComparison.OrdinalIgnoreCase));
+				if (key != null) {
+					keys.Add (Enum.Parse<KeyCode> (key));
 				} else {
 					Console.WriteLine ("not a key: " + word);
 				}
