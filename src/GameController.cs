@@ -56,12 +56,12 @@ public class GameController : MonoBehaviour {
 			}
 
 			// Whole seconds within the current minute, e.g. 75.4 gives 15 and shows as 1:15.
-			int decimals = (int) (timer % 60);
+			int seconds = (int) (timer % 60);
 			int minutes = (int) (timer / 60);
 
 			// Pads single-digit seconds so 0:05 does not show as 0:5.
-			string extra = decimals < 10 ? "0" : string.Empty;
-			timerText.GetComponent<Text> ().text = (minutes + ":" + extra + decimals);
+			string extra = seconds < 10 ? "0" : string.Empty;
+			timerText.GetComponent<Text> ().text = (minutes + ":" + extra + seconds);
 
 			if (timer <= 0) {
 				setGameOver ();
@@ -151,15 +151,15 @@ public class GameController : MonoBehaviour {
 			//Determine if there is a birdhouse or a stationary bird
 			float birdChance = Random.Range (0f, 1f);
 			float birdOffset;
-			GameObject bird1;
+			GameObject stationaryBird;
 			// Below 0.3 a stationary bird hovers near the roof; from 0.3 to 0.7 a walking bird
 			// sits between houses; otherwise none.
 			if (birdChance < 0.3) {			
 				birdOffset = Random.Range (-1f, 1f);
 
-				bird1 = (GameObject) Instantiate (bird, new Vector3 (i + birdOffset, 2f, 0), Quaternion.identity);
+				stationaryBird = (GameObject) Instantiate (bird, new Vector3 (i + birdOffset, 2f, 0), Quaternion.identity);
 				// The bird prefab is expected to carry a PersonController.
-				bird1.GetComponent<PersonController>().setStationary(true);
+				stationaryBird.GetComponent<PersonController>().setStationary(true);
 			} else if (birdChance < 0.7) {
 				birdOffset = Random.Range (2f, 6f);
 				float birdHeight = Random.Range (1.1f, 2.5f);
@@ -214,8 +214,8 @@ public class GameController : MonoBehaviour {
 		return gameOver;
 	}
 
-	public void setCurrentLevelChunk(int a) {
-		currentLevelChunk = a;
+	public void setCurrentLevelChunk(int levelChunk) {
+		currentLevelChunk = levelChunk;
 	}
 
 	/// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 public class PersonController : MonoBehaviour {
 
 	//Person starting at min pos
-	private float minPos;
+	private float offset;
 	private float maxPos = 4f;
 	private bool walkLeft = true;
 	private float walkSpeed = .03f;
@@ -22,19 +22,19 @@ public class PersonController : MonoBehaviour {
 		if (!stationary) {
 			if (walkLeft) {
 				transform.Translate (new Vector3 (-1 * walkSpeed, 0f, 0f));
-				minPos -= walkSpeed;
+				offset -= walkSpeed;
 			} else {
 				transform.Translate (new Vector3 (walkSpeed, 0f, 0f));
-				minPos += walkSpeed;
+				offset += walkSpeed;
 			}
 
 			// Walks left until the offset drops below zero, then turns round.
-			if (minPos < 0) {
+			if (offset < 0) {
 				walkLeft = false;
 			}
 
 			//start walking left
-			if (minPos > maxPos) {
+			if (offset > maxPos) {
 				walkLeft = true;
 				// Each turn picks a new right limit of 1 to 4 units so walkers fall out of step.
 				maxPos = Random.Range (1f, 4f);
