@@ -139,7 +139,7 @@ public class GameController : MonoBehaviour {
 				Instantiate (porch, new Vector3 (i, 0.3f, 0), Quaternion.identity);
 			}
 
-			GameObject door1 = (GameObject) Instantiate (door, new Vector3 (i, -3.4f, 0), Quaternion.identity);
+			Instantiate (door, new Vector3 (i, -3.4f, 0), Quaternion.identity);
 
 			//Add people and birds
 			float personChance = Random.Range (0f, 1f);

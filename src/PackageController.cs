@@ -21,8 +21,7 @@ public class PackageController : MonoBehaviour {
 		player = GameObject.FindGameObjectWithTag("Player");
 		// Keeps the bird's horizontal speed so the parcel is not shoved by the player, and starts
 		// it falling at 5 units per second.
-		Vector2 v = new Vector2(player.GetComponent<Rigidbody2D>().velocity.x, -5);
-		GetComponent<Rigidbody2D> ().velocity = v;
+		GetComponent<Rigidbody2D> ().velocity = new Vector2(player.GetComponent<Rigidbody2D>().velocity.x, -5);
 		Physics2D.IgnoreCollision(player.GetComponent<Collider2D>(), GetComponent<Collider2D>());
 
 		StartCoroutine ("Wait");

@@ -19,8 +19,7 @@ public class SlidingBorderLeftController : MonoBehaviour {
 	void Update () {
 		// Trails 9 units left of the camera to catch parcels and unserved houses leaving the
 		// screen.
-		Vector3 pos = new Vector3 (camTransform.position.x - 9, 0, 0);
-		transform.position = pos;
+		transform.position = new Vector3 (camTransform.position.x - 9, 0, 0);
 	}
 
 	void OnTriggerEnter2D (Collider2D collision) {

@@ -13,8 +13,7 @@ public class SlidingBorderRightController : MonoBehaviour {
 	void Update () {
 		// Sits 9 units right of the camera, blocking only the player from flying ahead of the
 		// view.
-		Vector3 pos = new Vector3 (camTransform.position.x + 9, 0, 0);
-		transform.position = pos;
+		transform.position = new Vector3 (camTransform.position.x + 9, 0, 0);
 	}
 
 	void OnCollisionEnter2D (Collision2D collision) {
