@@ -60,7 +60,7 @@ public class GameController : MonoBehaviour {
 			int minutes = (int) (timer / 60);
 
 			// Pads single-digit seconds so 0:05 does not show as 0:5.
-			string extra = seconds < 10 ? "0" : string.Empty;
+			string extra = seconds < 10 ? "0" : "";
 			timerText.GetComponent<Text> ().text = (minutes + ":" + extra + seconds);
 
 			if (timer <= 0) {
@@ -77,7 +77,7 @@ public class GameController : MonoBehaviour {
 				spawnLevel ();
 			}
 
-			scoreText.GetComponent<Text> ().text = (string.Empty + packagesDelivered);
+			scoreText.GetComponent<Text> ().text = ("" + packagesDelivered);
 		}
 
 		// Restart works during or after the run; the reload replaces this object, and
