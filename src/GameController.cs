@@ -230,8 +230,7 @@ public class GameController : MonoBehaviour {
 			//Yellow
 			return new Color(.969f, 1f, .455f, 1f);
 		default:
-			// Black
-			return new Color(0f, 0f, 0f, 1f);
+			return Color.black;
 		}
 	}
 

@@ -112,11 +112,11 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	private IEnumerator FlashRed() {
-		GetComponent<SpriteRenderer> ().color = new Color (1f, 0f, 0f, 1f);
+		GetComponent<SpriteRenderer> ().color = Color.red;
 
 		yield return new WaitForSeconds (.1f);
 
-		GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 1f);
+		GetComponent<SpriteRenderer> ().color = Color.white;
 	}
 
 

@@ -34,7 +34,7 @@ public class SlidingBorderLeftController : MonoBehaviour {
 			// A missed parcel stops the camera until the player flies back left and is halted and
 			// flashed red.
 			cam.freeze ();
-			collision.gameObject.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0,0);
+			collision.gameObject.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 			StartCoroutine(flashRed(collision));
 		}
 
@@ -52,10 +52,10 @@ public class SlidingBorderLeftController : MonoBehaviour {
 		} else if (coll.gameObject.tag == "Package") {
 			oldColor = coll.gameObject.GetComponent<PackageController>().getCurrentColor();
 		} else {
-			oldColor = new Color(1f, 1f, 1f, 1f);
+			oldColor = Color.white;
 		}
 
-		coll.gameObject.GetComponent<SpriteRenderer> ().color = new Color (1f, 0f, 0f, 1f);
+		coll.gameObject.GetComponent<SpriteRenderer> ().color = Color.red;
 		yield return new WaitForSeconds (.5f);
 		coll.gameObject.GetComponent<SpriteRenderer> ().color = oldColor;
 	}

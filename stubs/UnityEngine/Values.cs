@@ -4,6 +4,7 @@ namespace UnityEngine {
 	public struct Vector2 {
 		public float x, y;
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
+		public static Vector2 zero { get { return new Vector2 (0, 0); } }
 	}
 
 	public struct Vector3 {
@@ -19,6 +20,9 @@ namespace UnityEngine {
 	public struct Color {
 		public float r, g, b, a;
 		public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public static Color red { get { return new Color (1, 0, 0, 1); } }
+		public static Color white { get { return new Color (1, 1, 1, 1); } }
+		public static Color black { get { return new Color (0, 0, 0, 1); } }
 		public override string ToString () { return string.Format ("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
