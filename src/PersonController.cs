@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PersonController : MonoBehaviour {
 
-	//Person starting at min pos
+	//Person starting at offset 0
 	private float offset;
 	private float maxPos = 4f;
 	private bool walkLeft = true;
