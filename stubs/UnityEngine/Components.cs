@@ -41,7 +41,7 @@ namespace UnityEngine {
 	}
 
 	public class SpriteRenderer : Component {
-		public Color color = new Color (1, 1, 1, 1);
+		public Color color = Color.white;
 		public Sprite sprite;
 	}
 
@@ -72,6 +72,6 @@ namespace UnityEngine.UI {
 	}
 
 	public class Image : Behaviour {
-		public Color color = new Color (1, 1, 1, 1);
+		public Color color = Color.white;
 	}
 }
